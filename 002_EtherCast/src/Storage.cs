@@ -131,9 +131,8 @@ namespace EtherCast
         {
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             // Keys are stored only as the Base64 of their MD5 digest, so the original key cannot
-            // be listed back. ASCII encoding maps every non-ASCII character to '?', so keys
-            // differing only in such characters share one row.
-            Byte[] hash = md5.ComputeHash(Encoding.ASCII.GetBytes(data));
+            // be listed back. UTF-8 keeps keys that differ only in non-ASCII characters apart.
+            Byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(data));
             return Convert.ToBase64String(hash);
         }
 

@@ -1,0 +1,7 @@
+namespace EtherCastLib
+{
+    public interface IEtherCastModule
+    {
+        string TypeId { get; }
+    }
+}
