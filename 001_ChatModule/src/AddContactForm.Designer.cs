@@ -31,6 +31,7 @@ namespace ChatModule
             this.textBoxContactId = new System.Windows.Forms.TextBox();
             this.label1 = new System.Windows.Forms.Label();
             this.button1 = new System.Windows.Forms.Button();
+            this.buttonCopyYourId = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // textBoxContactId
@@ -59,11 +60,22 @@ namespace ChatModule
             this.button1.Text = "Ok";
             this.button1.UseVisualStyleBackColor = true;
             // 
+            // buttonCopyYourId
+            // 
+            this.buttonCopyYourId.Location = new System.Drawing.Point( 16, 55 );
+            this.buttonCopyYourId.Name = "buttonCopyYourId";
+            this.buttonCopyYourId.Size = new System.Drawing.Size(100, 23);
+            this.buttonCopyYourId.TabIndex = 3;
+            this.buttonCopyYourId.Text = "Copy your ID";
+            this.buttonCopyYourId.UseVisualStyleBackColor = true;
+            this.buttonCopyYourId.Click += new System.EventHandler(this.buttonCopyYourId_Click);
+            // 
             // AddContactForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size( 284, 96 );
+            this.Controls.Add(this.buttonCopyYourId);
             this.Controls.Add(this.button1);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.textBoxContactId);
@@ -79,5 +91,6 @@ namespace ChatModule
         public System.Windows.Forms.TextBox textBoxContactId;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button buttonCopyYourId;
     }
 }

@@ -237,6 +237,9 @@ namespace ChatModule
 
         private void SetDialogsSavingTimer()
         {
+            Timer timer = new Timer { Interval = 5000 };
+            timer.Tick += (object sender, EventArgs e) => EtherCast.StoreValue(this, "dialogs", dialogs);
+            timer.Start();
         }
 
         public void Invoke(Delegate fn)

@@ -46,7 +46,7 @@ namespace ChatModule
             string str = cmp > 0 ? userId2 + userId1 : userId1 + userId2;
 
             MD5 md5 = new MD5CryptoServiceProvider();
-            byte[] hash = md5.ComputeHash(Encoding.ASCII.GetBytes(str));            
+            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(str));            
             return Convert.ToBase64String(hash);
         }
 

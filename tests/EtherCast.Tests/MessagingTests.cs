@@ -24,7 +24,7 @@ namespace EtherCast.Tests
         private TestModule Start(out EtherCastHost host, bool ready = true)
         {
             host = new EtherCastHost(Loopback, port);
-            TestModule module = new TestModule(ready: ready);
+            TestModule module = new TestModule("A", ready);
             host.AddModule(module);
             return module;
         }

@@ -17,7 +17,11 @@ namespace EtherCast.Tests
 
         public IEtherCastModule UpdatedTo;
 
-        public TestModule(string typeId = "A", bool ready = true)
+        public static int Started;
+
+        public TestModule() : this("A") { }
+
+        public TestModule(string typeId, bool ready = true)
         {
             this.typeId = typeId;
             this.ready = ready;
@@ -38,6 +42,7 @@ namespace EtherCast.Tests
 
         public override void Resume()
         {
+            Started++;
             if (ready)
                 Ready();
         }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using EtherCast.Core;
 using EtherCastLib;
@@ -7,14 +8,27 @@ using Xunit;
 
 namespace EtherCast.Tests
 {
-    public class StorageTests
+    public class StartAndStorageTests
     {
         private readonly EtherCastHost host = new EtherCastHost("127.255.255.255", 0);
 
-        public StorageTests()
+        public StartAndStorageTests()
         {
             FileDbStorage.Open(Path.GetTempFileName());
             host.AddModule(new Storage());
+        }
+
+        [Fact]
+        public void LoadModulesStartsEveryModuleInTheFolder()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            File.Copy(typeof(TestModule).Assembly.Location, Path.Combine(folder, "EtherCast.Tests.dll"));
+            int started = TestModule.Started;
+
+            host.LoadModules(folder);
+            host.LoadModules(Path.Combine(folder, "Modules"));
+
+            Assert.Equal(started + 1, TestModule.Started);
         }
 
         [Fact]
