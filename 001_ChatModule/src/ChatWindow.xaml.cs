@@ -72,7 +72,7 @@ namespace ChatModule
         private void listBoxContacts_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             UserContact contact = (UserContact)listBoxContacts.SelectedItem;
-            if ( contact.InstId == null ) return;
+            if ( contact == null || contact.InstId == null ) return;
 
             string dialogId = GetDialogIdFromUserIds(module.UserId, contact.UserId);
             Dialog dialog = module.dialogs.Where( a => a.Id == dialogId ).ToArray().FirstOrDefault();
@@ -91,7 +91,7 @@ namespace ChatModule
         {
             module.Invoke( (MethodInvoker)delegate()
             {
-                AddContactForm form = new AddContactForm(module.UserId);
+                using ( AddContactForm form = new AddContactForm(module.UserId) )
                 if ( form.ShowDialog() == System.Windows.Forms.DialogResult.OK )
                 {
                     if ( ContactTouched == null ) return;

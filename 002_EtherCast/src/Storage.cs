@@ -98,32 +98,34 @@ namespace EtherCast
             cmd.Parameters.Add("moduleId", module.TypeId);
             try
             {
-                SqliteDataReader reader;
                 lock (Core.FileDbStorage.mutex)
+                using (SqliteDataReader reader = cmd.ExecuteReader())
                 {
-                    reader = cmd.ExecuteReader();
+                    // A missing key yields default(T), which is null for reference types and zero for
+                    // numbers, so callers cannot tell "absent" from a stored default.
+                    if (!reader.HasRows)
+                        return default(T);
+                    if (!reader.Read())
+                        return default(T);
+                    // The cast throws if the stored object is not a T.
+                    return (T)new BinaryFormatter().Deserialize(new MemoryStream((byte[])reader.GetValue(0)));
                 }
-                // A missing key yields default(T), which is null for reference types and zero for
-                // numbers, so callers cannot tell "absent" from a stored default.
-                if (!reader.HasRows)
-                    return default(T);
-                if (!reader.Read())
-                    return default(T);
-                // The cast throws if the stored object is not a T.
-                return (T)new BinaryFormatter().Deserialize(new MemoryStream((byte[])reader.GetValue(0)));
             }
             catch (SqliteException) {
                 InitDb();
-                SqliteDataReader reader;
                 lock (Core.FileDbStorage.mutex)
+                using (SqliteDataReader reader = cmd.ExecuteReader())
                 {
-                    reader = cmd.ExecuteReader();
+                    if (!reader.HasRows)
+                        return default(T);
+                    if (!reader.Read())
+                        return default(T);
+                    return (T)new BinaryFormatter().Deserialize(new MemoryStream((byte[])reader.GetValue(0)));            
                 }
-                if (!reader.HasRows)
-                    return default(T);
-                if (!reader.Read())
-                    return default(T);
-                return (T)new BinaryFormatter().Deserialize(new MemoryStream((byte[])reader.GetValue(0)));            
+            }
+            finally
+            {
+                cmd.Dispose();
             }
         }
 

@@ -46,7 +46,7 @@ namespace Community.CsharpSqlite.SQLiteClient
         }
     }
 
-    public class SqliteCommand
+    public class SqliteCommand : IDisposable
     {
         private readonly Mono.Data.Sqlite.SqliteCommand inner;
 
@@ -73,9 +73,14 @@ namespace Community.CsharpSqlite.SQLiteClient
         {
             return new SqliteDataReader(SqliteException.Run(inner.ExecuteReader));
         }
+
+        public void Dispose()
+        {
+            inner.Dispose();
+        }
     }
 
-    public class SqliteDataReader
+    public class SqliteDataReader : IDisposable
     {
         private readonly Mono.Data.Sqlite.SqliteDataReader inner;
 
@@ -97,6 +102,11 @@ namespace Community.CsharpSqlite.SQLiteClient
         public object GetValue(int i)
         {
             return inner.GetValue(i);
+        }
+
+        public void Dispose()
+        {
+            inner.Dispose();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Community.CsharpSqlite.SQLiteClient;
 using EtherCast.Core;
 using EtherCastLib;
 using Xunit;
@@ -12,9 +13,11 @@ namespace EtherCast.Tests
     {
         private readonly EtherCastHost host = new EtherCastHost("127.255.255.255", 0);
 
+        private readonly string dbFile = Path.GetTempFileName();
+
         public StartAndStorageTests()
         {
-            FileDbStorage.Open(Path.GetTempFileName());
+            FileDbStorage.Open(dbFile);
             host.AddModule(new Storage());
         }
 
@@ -41,6 +44,18 @@ namespace EtherCast.Tests
 
             Assert.Equal("Ann", host.LoadValue<string>(module, "name"));
             Assert.Null(host.LoadValue<string>(new TestModule("B"), "name"));
+        }
+
+        [Fact]
+        public void LoadedValueLeavesNoReadLockOnTheFile()
+        {
+            TestModule module = new TestModule();
+            host.StoreValue(module, "name", "Ann");
+            host.LoadValue<string>(module, "name");
+
+            SqliteConnection other = new SqliteConnection("Data Source=" + dbFile + ";Default Timeout=1");
+            other.Open();
+            new SqliteCommand("CREATE TABLE other (x int)", other).ExecuteNonQuery();
         }
 
         [Fact]
