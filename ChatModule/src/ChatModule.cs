@@ -119,7 +119,7 @@ namespace ChatModule
             AddMessage( view, GetDialog( message.DialogId, message.Username, message.SenderInstId ) );
             if ( !view.IsMine )
             {
-                if ( message.DialogId != "allDialogId" )
+                if ( message.DialogId != Dialog.PublicChatId )
                 {
                     EtherCast.SendMessage( message.Pingback( this ) );
                 }
@@ -201,7 +201,7 @@ namespace ChatModule
                 
                 if(dialogs.Count < 1)
                 {
-                    dialogs.Add(new Dialog("allDialogId", "all", null));
+                    dialogs.Add(new Dialog(Dialog.PublicChatId, "all", null));
                 }
 
                 ui.ContactTouched += new EventHandler((object sender, EventArgs e) => ResolveContact((string)((OneArgEventObj)e).Obj));
